@@ -767,14 +767,14 @@ namespace TaoTu {
 			return retsb.ToString();
 		}
 		/// <summary>
-		/// Adds a trailing backslash unless the path already ends with a separator, so the file
+		/// Adds a trailing directory separator unless the path already ends with one, so the file
 		/// name can be appended directly.
 		/// </summary>
 		private string getPathname(string pn) {
 			if(pn.EndsWith("/")||pn.EndsWith("\\"))
 				return pn;
 			else
-				return pn+"\\";
+				return pn+Path.DirectorySeparatorChar;
 		}
 		/// <summary>
 		/// Runs on its own thread. Each item's third column holds the folder it is saved into,
@@ -854,7 +854,7 @@ namespace TaoTu {
 				this.folderBrowserDlg.SelectedPath=ttt.savepath;
 
 			if(this.folderBrowserDlg.ShowDialog()==DialogResult.OK)
-				ttt.savepath=this.folderBrowserDlg.SelectedPath.ToLower();
+				ttt.savepath=this.folderBrowserDlg.SelectedPath;
 		}
 
 		private void menuItemVisitHome_Click(object sender, System.EventArgs e) {

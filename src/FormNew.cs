@@ -918,9 +918,7 @@ namespace TaoTu
 
 			if ( folderDialog.ShowDialog()==DialogResult.OK )
 			{
-				// The chosen folder is lowercased before display; on Windows paths are
-				// case-insensitive, so it still names the same folder.
-				textSavePath.Text=folderDialog.SelectedPath.ToLower();
+				textSavePath.Text=folderDialog.SelectedPath;
 			}
 		}
 

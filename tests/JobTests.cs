@@ -73,4 +73,39 @@ public class JobTests {
 			Assert.Equal("SAMPLESOFT.EXAMPLE | 示例原创 ", Ui.Get<StatusBar>(f, "TTStatusBar").Text);
 		}
 	}
+
+	[Fact]
+	public void Download_SavesEachPictureInTheChosenFolder() {
+		using (Web web = new Web())
+		using (Form1 f = Ui.Start()) {
+			byte[] red = Ui.Png(3, 2), blue = Ui.Png(1, 1);
+			web.Put("page.html", "<img src=\"red.png\"><img src='blue.png'><img src=\"gone.png\">").Put("red.png", red).Put("blue.png", blue);
+			string dir = Ui.Folder("Downloads");
+			Ui.Run(() => Ui.Click(f, "menuItemSaveSet_Click"), d => Ui.Choose(d, dir));
+			Search(f, web.Root + "page.html", null, ".png");
+			Assert.Equal(new[] { "淘图:所列图片下载完毕。" }, Download(f));
+			Assert.Equal(new[] { "下载完成", "下载失败", "下载完成" }, States(f));
+			Assert.Equal(blue, File.ReadAllBytes(Path.Combine(dir, "blue.png")));
+			Assert.Equal(red, File.ReadAllBytes(Path.Combine(dir, "red.png")));
+		}
+	}
+
+	[Fact]
+	public void Preview_ShowsADownloadedPictureOnClickAndDoubleClick() {
+		using (Web web = new Web())
+		using (Form1 f = Ui.Start()) {
+			web.Put("page.html", "<img src=\"red.png\">").Put("red.png", Ui.Png(3, 2));
+			string dir = Ui.Folder("Preview");
+			Ui.Run(() => Ui.Click(f, "menuItemSaveSet_Click"), d => Ui.Choose(d, dir));
+			Search(f, web.Root + "page.html", null, ".png");
+			Download(f);
+			PictureBox box = Ui.Get<PictureBox>(f, "picbox");
+			Ui.Images(f).Items[0].Selected = true;
+			Ui.Call(f, "lvImage_MouseUp", null, null);
+			Assert.Equal(new Size(3, 2), box.Image.Size);
+			box.Image = null;
+			Ui.Click(f, "lvImage_DoubleClick");
+			Assert.Equal(new Size(3, 2), box.Image.Size);
+		}
+	}
 }
