@@ -512,32 +512,52 @@ namespace TaoTu {
 		
 
 		/// <summary>
-		/// Runs on a worker thread started by menuItemNew_Click, and the list, status bar and menu
-		/// items are updated directly from that thread.
+		/// Runs act on the window's own thread, which owns the lists, menus and status bar and
+		/// shows the messages; the worker threads use them only through this. Once the window is
+		/// closed there is nothing left to change.
+		/// </summary>
+		private void onWindow(MethodInvoker act) {
+			try {
+				this.Invoke(act);
+			}
+			catch(InvalidOperationException) {
+			}
+		}
+
+		/// <summary>
+		/// Runs on a worker thread started by menuItemNew_Click. The lists, status bar, menu items
+		/// and messages belong to the window's thread, so each use of them goes through onWindow,
+		/// but for the message of a failed fetch (see there).
 		/// </summary>
 		public void getHTML() {
 			this.Th_getHtml=true;
 			//下载页面
 			
 			if(ttt.searchmode<3) {
+				WebResponse wr=null;
 				try {
-					this.TTStatusBar.Text="正在下载页面 请稍后";
+					onWindow(delegate { this.TTStatusBar.Text="正在下载页面 请稍后"; });
 					WebRequest req=WebRequest.Create(ttt.url);
-					WebResponse wr=req.GetResponse();
+					wr=req.GetResponse();
 					StreamReader sr = new StreamReader(wr.GetResponseStream(), Encoding.Default);
 					string p = ""; StringBuilder data = new StringBuilder();   
 					while ((p = sr.ReadLine()) != null) {     
-						data.Append(p);    
+						data.Append(p+" ");    
 					}    
-					// The page text is lowercased because the search strings are lowercased before
-					// the thread starts, so matching ignores case. Lines are joined with no
-					// separator, so a tag split across lines is rejoined.
-					ttt.HTML = data.ToString().ToLower();   
+					// The page text keeps its case; findImage and findLinks match in it without
+					// regard to case. Lines are joined with a space, so a tag split across lines is
+					// rejoined and a value that ends a line ends there.
+					ttt.HTML = data.ToString();   
 					sr.Close();
 				}
 				catch(Exception err) {
-					// A failed fetch only shows a message. The mode branches below still run on
-					// whatever HTML was left from before.
+					// A failed fetch shows a message and leaves no page text, so the mode branches
+					// below find nothing rather than what a page before had. Closing the window
+					// aborts this thread here, so the message is shown from this thread and does not
+					// wait on the closing window.
+					if(wr!=null)
+						wr.Close();
+					ttt.HTML="";
 					MessageBox.Show(err.Message,"无法访问给定的地址");
 				}
 			}
@@ -545,69 +565,73 @@ namespace TaoTu {
 			if(ttt.searchmode==0) {
 				
 				ListViewItem item=new ListViewItem(ttt.url);
-				this.lvURL.Items.Add(item);
+				onWindow(delegate { this.lvURL.Items.Add(item); });
 
-				this.TTStatusBar.Text="正在搜寻图片地址";
+				onWindow(delegate { this.TTStatusBar.Text="正在搜寻图片地址"; });
 				ttt.findImage(ttt.url);
 				for(int i=0;i<ttt.ImageList.Count;i++) {
 					ListViewItem itemImg=new ListViewItem(ttt.ImageList.GetKey(i).ToString());
 					itemImg.SubItems.Add(ttt.ImageList.GetByIndex(i).ToString());
 					itemImg.SubItems.Add(ttt.savepath);
-					this.lvImage.Items.Add(itemImg);
+					onWindow(delegate { this.lvImage.Items.Add(itemImg); });
 				}
 				
 			}
 			if(ttt.searchmode==1) {
 				//搜索超链接
-				this.TTStatusBar.Text="正在搜索子页面";
+				onWindow(delegate { this.TTStatusBar.Text="正在搜索子页面"; });
 				ttt.findLinks();
 
 				while(ttt.UrlQueue.Count>0) {
 					ListViewItem item=new ListViewItem(ttt.UrlQueue.Dequeue().ToString());
-					this.lvURL.Items.Add(item);
+					onWindow(delegate { this.lvURL.Items.Add(item); });
 				}
 				// The loop reads the URL list as it stands. For mode 1 this is the start page's
 				// links taken from UrlQueue; pages found later are not added.
 				for(int i=0;i<this.lvURL.Items.Count;i++) {
-					string url=this.lvURL.Items[i].Text;
-					this.TTStatusBar.Text="正在下载页面 "+url;
+					string url=null;
+					onWindow(delegate {
+						url=this.lvURL.Items[i].Text;
+						this.TTStatusBar.Text="正在下载页面 "+url;
+					});
 					//下载页面
+					WebResponse wr=null;
 					try {
 						WebRequest req=WebRequest.Create(url);
-						WebResponse wr=req.GetResponse();
+						wr=req.GetResponse();
 						StreamReader sr = new StreamReader(wr.GetResponseStream(), Encoding.Default);
 						string p = ""; StringBuilder data = new StringBuilder();   
 						while ((p = sr.ReadLine()) != null) {     
-							data.Append(p);    
+							data.Append(p+" ");    
 						}    
-						ttt.HTML = data.ToString().ToLower();   
+						ttt.HTML = data.ToString();   
 						sr.Close();
 					}
-					catch(Exception){continue;}
+					catch(Exception){if(wr!=null) wr.Close(); continue;}
 
-					this.TTStatusBar.Text="正在 "+url+"中搜寻图片地址";
+					onWindow(delegate { this.TTStatusBar.Text="正在 "+url+"中搜寻图片地址"; });
 					//查找图片
 					ttt.findImage(url);
 					for(int j=0;j<ttt.ImageList.Count;j++) {
 						ListViewItem itemImg=new ListViewItem(ttt.ImageList.GetKey(j).ToString());
 						itemImg.SubItems.Add(ttt.ImageList.GetByIndex(j).ToString());
 						itemImg.SubItems.Add(ttt.savepath);
-						this.lvImage.Items.Add(itemImg);
+						onWindow(delegate { this.lvImage.Items.Add(itemImg); });
 					}
 				}
 			}
 			if(ttt.searchmode==2) {
 				
 				ListViewItem item=new ListViewItem(ttt.url);
-				this.lvURL.Items.Add(item);
+				onWindow(delegate { this.lvURL.Items.Add(item); });
 
-				this.TTStatusBar.Text="正在搜寻图片地址";
+				onWindow(delegate { this.TTStatusBar.Text="正在搜寻图片地址"; });
 				ttt.findImage(ttt.url);
 				for(int i=0;i<ttt.ImageList.Count;i++) {
 					ListViewItem itemImg=new ListViewItem(ttt.ImageList.GetKey(i).ToString());
 					itemImg.SubItems.Add(ttt.ImageList.GetByIndex(i).ToString());
 					itemImg.SubItems.Add(ttt.savepath);
-					this.lvImage.Items.Add(itemImg);
+					onWindow(delegate { this.lvImage.Items.Add(itemImg); });
 				}
 				
 			}
@@ -619,10 +643,12 @@ namespace TaoTu {
 					nTo=Int32.Parse(ttt.digitTo);
 				}
 				catch(Exception err) {
-					MessageBox.Show(err.Message,"建任务时输入的数字格式不对");
+					onWindow(delegate { MessageBox.Show(err.Message,"建任务时输入的数字格式不对"); });
 					this.Th_getHtml=false;
-					this.menuItemNew.Enabled=true;
-					this.TTBar.Buttons[0].Enabled=true;
+					onWindow(delegate {
+						this.menuItemNew.Enabled=true;
+						this.TTBar.Buttons[0].Enabled=true;
+					});
 					return ;
 				}
 				// Swaps the bounds without a temporary so the loop always counts upward, e.g. from
@@ -648,7 +674,7 @@ namespace TaoTu {
 					ListViewItem itemImg=new ListViewItem(strnums);
 					itemImg.SubItems.Add("未下载");
 					itemImg.SubItems.Add(ttt.savepath);
-					this.lvImage.Items.Add(itemImg);
+					onWindow(delegate { this.lvImage.Items.Add(itemImg); });
 				}
 				
 			}
@@ -659,10 +685,12 @@ namespace TaoTu {
 					nTo=Int32.Parse(ttt.digitTo);
 				}
 				catch(Exception err) {
-					MessageBox.Show(err.Message,"建任务时输入的数字格式不对");
+					onWindow(delegate { MessageBox.Show(err.Message,"建任务时输入的数字格式不对"); });
 					this.Th_getHtml=false;
-					this.menuItemNew.Enabled=true;
-					this.TTBar.Buttons[0].Enabled=true;
+					onWindow(delegate {
+						this.menuItemNew.Enabled=true;
+						this.TTBar.Buttons[0].Enabled=true;
+					});
 					return ;
 				}
 				if(nFrom>nTo){ nFrom=nFrom+nTo; nTo=nFrom-nTo; nFrom=nFrom-nTo;}
@@ -679,48 +707,54 @@ namespace TaoTu {
 					// fetches each one and searches it for images.
 					strnums=ttt.strHead+strnums+i.ToString()+ttt.strTail;
 					ListViewItem itemImg=new ListViewItem(strnums);
-					this.lvURL.Items.Add(itemImg);
+					onWindow(delegate { this.lvURL.Items.Add(itemImg); });
 				}
 				for(int i=0;i<this.lvURL.Items.Count;i++) {
-					string url=this.lvURL.Items[i].Text;
-					this.TTStatusBar.Text="正在下载页面 "+url;
+					string url=null;
+					onWindow(delegate {
+						url=this.lvURL.Items[i].Text;
+						this.TTStatusBar.Text="正在下载页面 "+url;
+					});
 					//下载页面
+					WebResponse wr=null;
 					try {
 						WebRequest req=WebRequest.Create(url);
-						WebResponse wr=req.GetResponse();
+						wr=req.GetResponse();
 						StreamReader sr = new StreamReader(wr.GetResponseStream(), Encoding.Default);
 						string p = ""; StringBuilder data = new StringBuilder();   
 						while ((p = sr.ReadLine()) != null) {     
-							data.Append(p);    
+							data.Append(p+" ");    
 						}    
-						ttt.HTML = data.ToString().ToLower();   
+						ttt.HTML = data.ToString();   
 						sr.Close();
 					}
-					catch(Exception){continue;}
+					catch(Exception){if(wr!=null) wr.Close(); continue;}
 
-					this.TTStatusBar.Text="正在 "+url+"中搜寻图片地址";
+					onWindow(delegate { this.TTStatusBar.Text="正在 "+url+"中搜寻图片地址"; });
 					//查找图片
 					ttt.findImage(url);
 					for(int j=0;j<ttt.ImageList.Count;j++) {
 						ListViewItem itemImg=new ListViewItem(ttt.ImageList.GetKey(j).ToString());
 						itemImg.SubItems.Add(ttt.ImageList.GetByIndex(j).ToString());
 						itemImg.SubItems.Add(ttt.savepath);
-						this.lvImage.Items.Add(itemImg);
+						onWindow(delegate { this.lvImage.Items.Add(itemImg); });
 					}
 				}
 				
 			}
 
-			this.TTStatusBar.Text=Form1.statusText;
+			onWindow(delegate { this.TTStatusBar.Text=Form1.statusText; });
 			// A failed range parse returns early after clearing the flag. This check also stops
 			// the summary when closing or exiting has cleared the flag.
 			if(!this.Th_getHtml)
 				return;
 			this.Th_getHtml=false;
 
-			MessageBox.Show("搜寻到"+lvImage.Items.Count.ToString()+"个图片地址","淘图");
-			this.menuItemNew.Enabled=true;
-			this.TTBar.Buttons[0].Enabled=true;
+			onWindow(delegate { MessageBox.Show("搜寻到"+lvImage.Items.Count.ToString()+"个图片地址","淘图"); });
+			onWindow(delegate {
+				this.menuItemNew.Enabled=true;
+				this.TTBar.Buttons[0].Enabled=true;
+			});
 		}
 
 		private void menuItemNew_Click(object sender, System.EventArgs e) {
@@ -735,12 +769,12 @@ namespace TaoTu {
 				return ;
 			this.menuItemNew.Enabled=false;
 			this.TTBar.Buttons[0].Enabled=false;
-			// All search strings and the HTML are lowercased to match the lowercased page text
-			// that getHTML stores.
+			// The search strings are lowercased; findImage and findLinks match them in the page
+			// text without regard to case. linkhead keeps its case, since mode 2 puts it in front
+			// of every address.
 			ttt.HTML=ttt.HTML.ToLower();
 			ttt.imagehead=ttt.imagehead.ToLower();
 			ttt.imagetail=ttt.imagetail.ToLower();
-			ttt.linkhead=ttt.linkhead.ToLower();
 			ttt.tagname=ttt.tagname.ToLower();
 			getHtmlThread=new Thread(new ThreadStart(getHTML));
 			getHtmlThread.Priority=ThreadPriority.Normal;
@@ -778,47 +812,54 @@ namespace TaoTu {
 		}
 		/// <summary>
 		/// Runs on its own thread. Each item's third column holds the folder it is saved into,
-		/// fixed when the item was added.
+		/// fixed when the item was added. The list, menus, toolbar and messages belong to the
+		/// window's thread, so each use of them goes through onWindow.
 		/// </summary>
 		public void downloadImages() {
 			Th_download=true;
 
-			this.menuItem2.Enabled=false;
-			this.menuItemStopDown.Enabled=true;
-			this.TTBar.Buttons[1].Enabled=false;
-			this.TTBar.Buttons[2].Enabled=true;
+			onWindow(delegate {
+				this.menuItem2.Enabled=false;
+				this.menuItemStopDown.Enabled=true;
+				this.TTBar.Buttons[1].Enabled=false;
+				this.TTBar.Buttons[2].Enabled=true;
+			});
 
 			// Th_download is rechecked on every pass so a stop request ends the loop before the
 			// next item starts. Items already marked finished are skipped, so a restart resumes
 			// where the last run left off.
 			for(int i=0;i<lvImage.Items.Count&&Th_download;i++) {
-				if(this.lvImage.Items[i].SubItems[1].Text=="下载完成")
+				ListViewItem item=null;
+				onWindow(delegate { item=this.lvImage.Items[i]; });
+				if(item.SubItems[1].Text=="下载完成")
 					continue;
-				this.TTStatusBar.Text="正在下载图片 " + lvImage.Items[i].Text;
+				onWindow(delegate { this.TTStatusBar.Text="正在下载图片 " + item.Text; });
 
 				try {
-					string fullname=getPathname(this.lvImage.Items[i].SubItems[2].Text)+getFilename(lvImage.Items[i].Text);
-					this.lvImage.Items[i].SubItems[1].Text="下载中";
-					wc.DownloadFile(lvImage.Items[i].Text, fullname);
+					string fullname=getPathname(item.SubItems[2].Text)+getFilename(item.Text);
+					onWindow(delegate { item.SubItems[1].Text="下载中"; });
+					wc.DownloadFile(item.Text, fullname);
 					// DownloadFile blocks until the file is done, so a stop request is only seen
 					// after it returns. Breaking here leaves that item's status for the stop
 					// handler to reset instead of marking it finished.
 					if(!Th_download) //用以中转下载过程中用户的停止下载要求
 						break;
-					this.lvImage.Items[i].SubItems[1].Text="下载完成";
+					onWindow(delegate { item.SubItems[1].Text="下载完成"; });
 				}
 				catch(Exception) {
-					this.lvImage.Items[i].SubItems[1].Text="下载失败";
+					onWindow(delegate { item.SubItems[1].Text="下载失败"; });
 				}
 			}
-			this.TTStatusBar.Text=Form1.statusText;
-			this.menuItem2.Enabled=true;
-			this.menuItemStopDown.Enabled=false;
-			this.TTBar.Buttons[1].Enabled=true;
-			this.TTBar.Buttons[2].Enabled=false;
+			onWindow(delegate {
+				this.TTStatusBar.Text=Form1.statusText;
+				this.menuItem2.Enabled=true;
+				this.menuItemStopDown.Enabled=false;
+				this.TTBar.Buttons[1].Enabled=true;
+				this.TTBar.Buttons[2].Enabled=false;
+			});
 
 			if(Th_download)
-				MessageBox.Show("所列图片下载完毕。","淘图");
+				onWindow(delegate { MessageBox.Show("所列图片下载完毕。","淘图"); });
 			Th_download=false;
 		}
 
@@ -829,6 +870,10 @@ namespace TaoTu {
 				MessageBox.Show("未设定图片保存路径，请先使用菜单中[任务]->[设置保存目录]进行设置。","请设置路径");
 				return ;
 			}
+			// Disabled here too, so a second click cannot start another thread before this one has
+			// disabled them.
+			this.menuItem2.Enabled=false;
+			this.TTBar.Buttons[1].Enabled=false;
 			downloadThread=new Thread(new ThreadStart(downloadImages));
 			downloadThread.Priority=ThreadPriority.Normal;
 			downloadThread.Start();
@@ -842,7 +887,10 @@ namespace TaoTu {
 					continue;
 				try {
 					string fullname=getPathname(item.SubItems[2].Text)+getFilename(item.Text);
+					Image old=this.picbox.Image;
 					this.picbox.Image=Image.FromFile(fullname);
+					if(old!=null)
+						old.Dispose();
 				}
 				catch(Exception) { //可能情况，服务器端数据传输终止；转换格式错误，等
 				}
@@ -885,10 +933,10 @@ namespace TaoTu {
 		private void menuItemExport_Click(object sender, System.EventArgs e) {
 			saveFileDialog1.Filter="文本文件 (*.txt)|*.txt|All files (*.*)|*.*";
 			if(saveFileDialog1.ShowDialog()==DialogResult.OK) {
-				StreamWriter idFile = new StreamWriter(saveFileDialog1.OpenFile());
-				for(int i=0;i<this.lvImage.Items.Count;i++)
-					idFile.WriteLine(this.lvImage.Items[i].Text);
-				idFile.Close();
+				using(StreamWriter idFile = new StreamWriter(saveFileDialog1.OpenFile())) {
+					for(int i=0;i<this.lvImage.Items.Count;i++)
+						idFile.WriteLine(this.lvImage.Items[i].Text);
+				}
 				MessageBox.Show("已保存！");
 			}
 		}
@@ -896,10 +944,10 @@ namespace TaoTu {
 		private void menuItemHTMLPage_Click(object sender, System.EventArgs e) {
 			saveFileDialog1.Filter="HTML 文件 (*.html)|*.html|All files (*.*)|*.*";
 			if(saveFileDialog1.ShowDialog()==DialogResult.OK) {
-				StreamWriter idFile = new StreamWriter(saveFileDialog1.OpenFile());
-				for(int i=0;i<this.lvImage.Items.Count;i++)
-					idFile.WriteLine("<a href=\""+this.lvImage.Items[i].Text+"\" target=\"_blank\">"+this.lvImage.Items[i].Text+"</a><br />");
-				idFile.Close();
+				using(StreamWriter idFile = new StreamWriter(saveFileDialog1.OpenFile())) {
+					for(int i=0;i<this.lvImage.Items.Count;i++)
+						idFile.WriteLine("<a href=\""+this.lvImage.Items[i].Text+"\" target=\"_blank\">"+this.lvImage.Items[i].Text+"</a><br />");
+				}
 				MessageBox.Show("已保存！");
 			}
 		}
@@ -931,7 +979,10 @@ namespace TaoTu {
 					continue;
 				try {
 					string fullname=getPathname(item.SubItems[2].Text)+getFilename(item.Text);
+					Image old=this.picbox.Image;
 					this.picbox.Image=Image.FromFile(fullname);
+					if(old!=null)
+						old.Dispose();
 					Process.Start(fullname);
 				}
 				catch(Exception) { //可能情况，服务器端数据传输终止；转换格式错误，等

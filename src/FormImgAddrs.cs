@@ -203,20 +203,37 @@ namespace TaoTu
         }
 
         /// <summary>
-        /// Runs on a worker thread started by btnGetHTML_Click. Lines are joined with no separator
-        /// and the page is lowercased, so matching is case-insensitive.
+        /// Runs act on the dialog's own thread, which owns its controls; the search thread reads and
+        /// changes them only through this. Once the dialog is closed there is nothing left to change.
+        /// </summary>
+        private void OnDialog(MethodInvoker act)
+        {
+            try
+            {
+                Invoke(act);
+            }
+            catch (InvalidOperationException)
+            {
+            }
+        }
+
+        /// <summary>
+        /// Runs on a worker thread started by btnGetHTML_Click. Lines are joined with a space, and
+        /// the page keeps its case while tags and attributes are matched without regard to case.
         /// </summary>
         private void FindImages()
         {
             WebRequest req;
-            WebResponse res;
+            WebResponse res = null;
             StreamReader sr;
             string ret;
             StringBuilder sbTemp;
+            string url = null;
 
+            OnDialog(delegate { url = textUrl.Text; });
             try
             {
-                req = WebRequest.Create(textUrl.Text);
+                req = WebRequest.Create(url);
                 res = req.GetResponse();
                 sr = new StreamReader(res.GetResponseStream(), System.Text.Encoding.Default);
 
@@ -225,24 +242,27 @@ namespace TaoTu
                 sbTemp = new StringBuilder();
                 while ((ret = sr.ReadLine()) != null)
                 {
-                    sbTemp.Append(ret);
+                    sbTemp.Append(ret + " ");
                 }
-                // Joining without newlines can glue a tag's last word to the next line's first
-                // word.
-                HtmlText = sbTemp.ToString().ToLower();
+                HtmlText = sbTemp.ToString();
                 sr.Close();
             }
             catch (Exception)
             {
                 // A failed download leaves the old list and HtmlText untouched.
-                lblNote.Text = "下载页面失败";
+                if (res != null)
+                    res.Close();
+                OnDialog(delegate { lblNote.Text = "下载页面失败"; });
                 return;
             }
 
             //分析
-            lblNote.Text = "开始分析页面HTML源码";
-            //清空
-            lvImg.Items.Clear();
+            OnDialog(delegate
+            {
+                lblNote.Text = "开始分析页面HTML源码";
+                //清空
+                lvImg.Items.Clear();
+            });
             slImage.Clear();
 
             //分析页面
@@ -251,7 +271,7 @@ namespace TaoTu
             // starts after it.
             while (true)
             {
-                if ((posimg = HtmlText.IndexOf("<img", posend)) == -1)
+                if ((posimg = HtmlText.IndexOf("<img", posend, StringComparison.OrdinalIgnoreCase)) == -1)
                 {
                     break;
                 }
@@ -263,7 +283,7 @@ namespace TaoTu
 
                 // This search is not bounded by posend. A tag without src= can take the src= of a
                 // later tag, and the check against posend below discards it.
-                if ((posimg = HtmlText.IndexOf("src=", posimg)) == -1)
+                if ((posimg = HtmlText.IndexOf("src=", posimg, StringComparison.OrdinalIgnoreCase)) == -1)
                 {
                     continue;
                 }
@@ -285,7 +305,7 @@ namespace TaoTu
                 }
 
                 // SortedList keys keep each address once and list them in ordinal-sorted order.
-                string str = getURL(posimg).ToLower();
+                string str = getURL(posimg);
                 //增加网址，去除重复
                 if (!slImage.ContainsKey(str))
                 {
@@ -293,17 +313,23 @@ namespace TaoTu
                 }
             }
             //输出图片列表
-            for (int j = 0; j < slImage.Count; j++)
+            OnDialog(delegate
             {
-                ListViewItem temp = new ListViewItem(slImage.GetKey(j).ToString());
-                lvImg.Items.Add(temp);
-            }
+                for (int j = 0; j < slImage.Count; j++)
+                {
+                    ListViewItem temp = new ListViewItem(slImage.GetKey(j).ToString());
+                    lvImg.Items.Add(temp);
+                }
 
-            lblNote.Text = "请挑出所需图片们的地址，并将他们共同的前缀填好后，点确定";
+                lblNote.Text = "请挑出所需图片们的地址，并将他们共同的前缀填好后，点确定";
+            });
         }
 
         private void btnGetHTML_Click(object sender, System.EventArgs e)
         {
+            // One search at a time: the search thread fills HtmlText and slImage.
+            if (GetImgThread != null && GetImgThread.IsAlive)
+                return;
             lblNote.Text = "正在下载页面 请稍后";
             GetImgThread = new Thread(new ThreadStart(FindImages));
             GetImgThread.Priority = ThreadPriority.Normal;

@@ -196,20 +196,37 @@ namespace TaoTu
         }
 
         /// <summary>
+        /// Runs act on the dialog's own thread, which owns its controls; the search thread reads and
+        /// changes them only through this. Once the dialog is closed there is nothing left to change.
+        /// </summary>
+        private void OnDialog(MethodInvoker act)
+        {
+            try
+            {
+                Invoke(act);
+            }
+            catch (InvalidOperationException)
+            {
+            }
+        }
+
+        /// <summary>
         /// Same scan as FindImages, but over "&lt;a " tags and their href= values. The trailing
         /// space in "&lt;a " keeps tags such as &lt;abbr&gt; out of the match.
         /// </summary>
         private void FindLinks()
         {
             WebRequest req;
-            WebResponse res;
+            WebResponse res = null;
             StreamReader sr;
             string ret;
             StringBuilder sbTemp;
+            string url = null;
 
+            OnDialog(delegate { url = textUrl.Text; });
             try
             {
-                req = WebRequest.Create(textUrl.Text);
+                req = WebRequest.Create(url);
                 res = req.GetResponse();
                 sr = new StreamReader(res.GetResponseStream(), System.Text.Encoding.Default);
 
@@ -218,23 +235,28 @@ namespace TaoTu
                 sbTemp = new StringBuilder();
                 while ((ret = sr.ReadLine()) != null)
                 {
-                    sbTemp.Append(ret);
+                    sbTemp.Append(ret + " ");
                 }
-                // Lowercasing the whole page also lowercases the addresses, and case-sensitive
-                // paths change with it.
-                HtmlText = sbTemp.ToString().ToLower();
+                // The page keeps its case, so the addresses do too; tags and attributes are
+                // matched without regard to case.
+                HtmlText = sbTemp.ToString();
                 sr.Close();
             }
             catch (Exception)
             {
-                lblNote.Text = "下载页面失败";
+                if (res != null)
+                    res.Close();
+                OnDialog(delegate { lblNote.Text = "下载页面失败"; });
                 return;
             }
 
             //分析
-            lblNote.Text = "开始分析页面HTML源码";
-            //清空
-            lvLink.Items.Clear();
+            OnDialog(delegate
+            {
+                lblNote.Text = "开始分析页面HTML源码";
+                //清空
+                lvLink.Items.Clear();
+            });
             slLink.Clear();
 
             //分析页面
@@ -242,7 +264,7 @@ namespace TaoTu
             // posend moves to each tag's '>', so one tag is never scanned twice.
             while (true)
             {
-                if ((poshref = HtmlText.IndexOf("<a ", posend)) == -1)
+                if ((poshref = HtmlText.IndexOf("<a ", posend, StringComparison.OrdinalIgnoreCase)) == -1)
                 {
                     break;
                 }
@@ -254,7 +276,7 @@ namespace TaoTu
 
                 // This search is not bounded by posend. A tag with no href can pick up a later
                 // tag's href, and the posend check discards it.
-                if ((poshref = HtmlText.IndexOf("href=", poshref)) == -1)
+                if ((poshref = HtmlText.IndexOf("href=", poshref, StringComparison.OrdinalIgnoreCase)) == -1)
                 {
                     continue;
                 }
@@ -277,7 +299,7 @@ namespace TaoTu
 
                 // Equal addresses collapse into one SortedList key. The list shows them in sorted
                 // order, not page order.
-                string str = getURL(poshref).ToLower();
+                string str = getURL(poshref);
                 //增加网址，去除重复
                 if (!slLink.ContainsKey(str))
                 {
@@ -285,17 +307,23 @@ namespace TaoTu
                 }
             }
             //输出链接列表
-            for (int j = 0; j < slLink.Count; j++)
+            OnDialog(delegate
             {
-                ListViewItem temp = new ListViewItem(slLink.GetKey(j).ToString());
-                lvLink.Items.Add(temp);
-            }
+                for (int j = 0; j < slLink.Count; j++)
+                {
+                    ListViewItem temp = new ListViewItem(slLink.GetKey(j).ToString());
+                    lvLink.Items.Add(temp);
+                }
 
-            lblNote.Text = "请挑出所需链接们的地址，并将他们共同的前缀填好后，点确定";
+                lblNote.Text = "请挑出所需链接们的地址，并将他们共同的前缀填好后，点确定";
+            });
         }
 
         private void btnGetHTML_Click(object sender, System.EventArgs e)
         {
+            // One search at a time: the search thread fills HtmlText and slLink.
+            if (GetLinkThread != null && GetLinkThread.IsAlive)
+                return;
             lblNote.Text = "正在下载页面 请稍后";
             GetLinkThread = new Thread(new ThreadStart(FindLinks));
             GetLinkThread.Priority = ThreadPriority.Normal;

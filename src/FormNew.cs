@@ -873,14 +873,15 @@ namespace TaoTu
 			mytask.imagehead = textImageHead.Text;
 			mytask.imagetail = textImageTail.Text;
 
-			// The mode and fields are written before the save path check, so an empty path leaves
-			// them in the task while the dialog stays open; pressing again overwrites them.
-			mytask.searchmode = 0;
+			// The fields are written before the save path check, so an empty path leaves them in
+			// the task while the dialog stays open; pressing again overwrites them. The mode is set
+			// only once the check passes, so closing the dialog after it fails starts nothing.
 			if ( mytask.savepath == "" )
 			{
 				MessageBox.Show("请选择图片保存位置。");
 				return;
 			}
+			mytask.searchmode = 0;
 			this.Close();
 		}
 
@@ -899,12 +900,12 @@ namespace TaoTu
 			mytask.imagetail = textImageTail2.Text;
 			mytask.linkhead = textLink.Text;
 
-			mytask.searchmode = 1;
 			if ( mytask.savepath == "" )
 			{
 				MessageBox.Show("请选择图片保存位置。");
 				return;
 			}
+			mytask.searchmode = 1;
 			this.Close();
 		}
 
@@ -920,6 +921,7 @@ namespace TaoTu
 			{
 				textSavePath.Text=folderDialog.SelectedPath;
 			}
+			folderDialog.Dispose();
 		}
 
 		private void button3_Click(object sender, System.EventArgs e)
@@ -932,12 +934,12 @@ namespace TaoTu
 			mytask.linkhead = textLinkHead.Text;
 			mytask.tagname = textTagName.Text;
 
-			mytask.searchmode = 2;
 			if ( mytask.savepath == "" )
 			{
 				MessageBox.Show("请选择图片保存位置。");
 				return;
 			}
+			mytask.searchmode = 2;
 			this.Close();
 		}
 
@@ -966,12 +968,12 @@ namespace TaoTu
 			mytask.digitFrom = textDigitFrom.Text;
 			mytask.digitTo = textDigitTo.Text;
 
-			mytask.searchmode = 3;
 			if ( mytask.savepath == "" )
 			{
 				MessageBox.Show("请选择图片保存位置。");
 				return;
 			}
+			mytask.searchmode = 3;
 			this.Close();
 		}
 
@@ -991,12 +993,12 @@ namespace TaoTu
 			mytask.imagehead = textPageImageHead.Text;
 			mytask.imagetail = textPageImageTail.Text;
 
-			mytask.searchmode = 4;
 			if ( mytask.savepath == "" )
 			{
 				MessageBox.Show("请选择图片保存位置。");
 				return;
 			}
+			mytask.searchmode = 4;
 			this.Close();
 		}
 
@@ -1014,6 +1016,7 @@ namespace TaoTu
 			StringBuilder urls = new StringBuilder();
 			FormImgAddrs f = new FormImgAddrs(ref urls, this.textURL.Text );
 			f.ShowDialog(this);
+			f.Dispose();
 			textImageHead.Text = urls.ToString();
 		}
 
@@ -1022,6 +1025,7 @@ namespace TaoTu
 			StringBuilder urls = new StringBuilder();
 			FormImgAddrs f = new FormImgAddrs(ref urls, this.textURL.Text );
 			f.ShowDialog(this);
+			f.Dispose();
 			textImageHead2.Text = urls.ToString();
 		}
 
@@ -1032,6 +1036,7 @@ namespace TaoTu
 			// pages come from the generated range instead.
 			FormImgAddrs f = new FormImgAddrs(ref urls, "");
 			f.ShowDialog(this);
+			f.Dispose();
 			textPageImageHead.Text = urls.ToString();
 		}
 
@@ -1040,6 +1045,7 @@ namespace TaoTu
 			StringBuilder urllink = new StringBuilder();
 			FormLinkAddrs f = new FormLinkAddrs(ref urllink, this.textURL.Text );
 			f.ShowDialog(this);
+			f.Dispose();
 			textLink.Text = urllink.ToString();
 		}
 

@@ -73,7 +73,7 @@ namespace TaoTu
             // In tag mode every found value is treated as a path relative to linkhead, even when
             // it is already absolute; the page address is not used.
             if (searchmode == 2) return linkhead + crtImage;
-            if (crtImage.ToLower().StartsWith("http://"))
+            if (crtImage.ToLower().StartsWith("http://") || crtImage.ToLower().StartsWith("https://"))
                 return crtImage;
             else
             {
@@ -106,8 +106,9 @@ namespace TaoTu
             /*查找SRC文件*/
             intNextTag = intResult = 0;
             // Each match is judged only against the first '>' after it, and the next search starts
-            // from that '>', so one attribute per tag is read.
-            while ((intResult=HTML.IndexOf("src=",intNextTag))!=-1)
+            // from that '>', so one attribute per tag is read. The page keeps its case, and names
+            // and prefixes are matched in it without regard to case.
+            while ((intResult=HTML.IndexOf("src=",intNextTag,StringComparison.OrdinalIgnoreCase))!=-1)
             {
                 if ((intNextTag = HTML.IndexOf(">", intResult))==-1)
                 {
@@ -123,16 +124,15 @@ namespace TaoTu
                         while (HTML[intResult] == ' ' || HTML[intResult]=='"' || HTML[intResult]=='\'') intResult++;
                     }
                     else
-                        intResult = HTML.IndexOf(imagehead, intResult);
+                        intResult = HTML.IndexOf(imagehead, intResult, StringComparison.OrdinalIgnoreCase);
                     // The value must start before the tag's closing '>', otherwise a match from a
                     // later tag would be taken.
                     if(intResult!=-1 && intResult<intNextTag)
                     {
                         
-                        // The value is lowercased before the tail test and before it is stored, so
-                        // case-sensitive server paths lose their case.
-                        String CurImage = getURL(intResult).ToLower();
-                        if (CurImage.EndsWith(imagetail.ToLower()))
+                        // Only the tail test ignores case; the value is stored as the page has it.
+                        String CurImage = getURL(intResult);
+                        if (CurImage.ToLower().EndsWith(imagetail.ToLower()))
                         {
                            
                             String strCompURL = checkCompleteURL(CurrentURL, CurImage);
@@ -149,7 +149,7 @@ namespace TaoTu
             /*查找HREF文件*/
             intNextTag = intResult = 0;
             // Same scan as for src, using the five-character "href=".
-            while ((intResult = HTML.IndexOf("href=", intNextTag)) != -1)
+            while ((intResult = HTML.IndexOf("href=", intNextTag, StringComparison.OrdinalIgnoreCase)) != -1)
             {
                 if ((intNextTag = HTML.IndexOf(">", intResult))==-1)
                 {
@@ -163,12 +163,12 @@ namespace TaoTu
                         while (HTML[intResult] == ' ' || HTML[intResult] == '"' || HTML[intResult] == '\'') intResult++;
                     }
                     else
-                        intResult = HTML.IndexOf(imagehead, intResult);
+                        intResult = HTML.IndexOf(imagehead, intResult, StringComparison.OrdinalIgnoreCase);
                     if(intResult!=-1 && intResult<intNextTag)
                     {
                         
-                        String CurImage = getURL(intResult).ToLower();
-                        if (CurImage.EndsWith(imagetail.ToLower()))
+                        String CurImage = getURL(intResult);
+                        if (CurImage.ToLower().EndsWith(imagetail.ToLower()))
                         {
                            
                             String strCompURL = checkCompleteURL(CurrentURL, CurImage);
@@ -185,7 +185,7 @@ namespace TaoTu
             {
                 /*查找用户自定义文件*/
                 intNextTag = intResult = 0;
-                while ((intResult = HTML.IndexOf(tagname, intNextTag)) != -1)
+                while ((intResult = HTML.IndexOf(tagname, intNextTag, StringComparison.OrdinalIgnoreCase)) != -1)
                 {
                     if ((intNextTag = HTML.IndexOf(">", intResult)) == -1)
                     {
@@ -200,11 +200,11 @@ namespace TaoTu
                             while (HTML[intResult] == ' ' || HTML[intResult] == '"' || HTML[intResult] == '\'') intResult++;
                         }
                         else
-                            intResult = HTML.IndexOf(imagehead, intResult);
+                            intResult = HTML.IndexOf(imagehead, intResult, StringComparison.OrdinalIgnoreCase);
                         if (intResult != -1 && intResult < intNextTag)
                         {
-                            String CurImage = getURL(intResult).ToLower();
-                            if (CurImage.EndsWith(imagetail.ToLower()))
+                            String CurImage = getURL(intResult);
+                            if (CurImage.ToLower().EndsWith(imagetail.ToLower()))
                             {
                                 // The page address is passed as empty; this is harmless because
                                 // tag mode returns linkhead plus the value before crtURL is used.
@@ -241,7 +241,7 @@ namespace TaoTu
             int intNextTag;
             /*查找HREF链接*/
             intNextTag = intResult = 0;
-            while ((intResult = HTML.IndexOf("href=", intNextTag)) != -1)
+            while ((intResult = HTML.IndexOf("href=", intNextTag, StringComparison.OrdinalIgnoreCase)) != -1)
             {
                 if ((intNextTag = HTML.IndexOf(">", intResult)) == -1)
                 {
@@ -250,13 +250,18 @@ namespace TaoTu
                 else
                 {
                     
-                    // linkhead is searched with no empty check. An empty string matches at
-                    // intResult itself, so the value starts at "href=" unless linkhead is set.
-                    intResult = HTML.IndexOf(linkhead, intResult);
+                    // As in findImage, an empty linkhead takes the value right after "href=".
+                    if (linkhead == "")
+                    {
+                        intResult += 5;
+                        while (HTML[intResult] == ' ' || HTML[intResult] == '"' || HTML[intResult] == '\'') intResult++;
+                    }
+                    else
+                        intResult = HTML.IndexOf(linkhead, intResult, StringComparison.OrdinalIgnoreCase);
                     if (intResult != -1 && intResult < intNextTag)
                     {
 
-                        String CurrentURL = getURL(intResult).ToLower();
+                        String CurrentURL = getURL(intResult);
                         
                             String strCompURL = checkCompleteURL(url, CurrentURL);
                             // Queue.Contains is a linear search, so building the queue is

@@ -78,12 +78,12 @@ public class JobTests {
 	public void SearchMode0_ListsEachPictureOfThePageOnce() {
 		using (Web web = new Web())
 		using (Form1 f = Ui.Start()) {
-			web.Put("a/page.html", "<img src=\"red.jpg\">\n<a href='" + web.Root + "b/blue.jpg'>x</a><img src=red.jpg><img src=\"note.png\">");
+			web.Put("a/page.html", "<img src=\"Red.jpg\">\n<a href='" + web.Root + "b/Blue.JPG'>x</a><IMG SRC=Red.jpg><img src=\"note.png\"><a href=\"https://h/c.jpg\">");
 			string dir = Ui.Folder("Pics");
 			List<string> said = Search(f, web.Root + "a/page.html", dir, ".jpg");
-			Assert.Equal(new[] { "淘图:搜寻到2个图片地址" }, said);
+			Assert.Equal(new[] { "淘图:搜寻到3个图片地址" }, said);
 			Assert.Equal(new[] { web.Root + "a/page.html" }, Pages(f));
-			Assert.Equal(new[] { web.Root + "a/red.jpg|未下载|" + dir, web.Root + "b/blue.jpg|未下载|" + dir }, Rows(f));
+			Assert.Equal(new[] { web.Root + "a/Red.jpg|未下载|" + dir, web.Root + "b/Blue.JPG|未下载|" + dir, "https://h/c.jpg|未下载|" + dir }, Rows(f));
 		}
 	}
 
@@ -91,8 +91,8 @@ public class JobTests {
 	public void SearchMode1_ListsLinkedPagesAndTheirPictures() {
 		using (Web web = new Web())
 		using (Form1 f = Ui.Start()) {
-			web.Put("list.html", "<a href=\"show1.html\">1</a><a href=\"about.html\">?</a><a href=\"show2.html\">2</a><a href='show1.html'>")
-				.Put("show1.html", "<img src=\"one.jpg\">").Put("show2.html", "<img src=\"two.jpg\">");
+			web.Put("list.html", "<a href=\"show1.html\">1</a><a href=\"about.html\">?</a><a href=\"Show2.html\">2</a><a href='show1.html'>")
+				.Put("show1.html", "<img src=\"one.jpg\">").Put("Show2.html", "<img src=\"two.jpg\">");
 			string dir = Ui.Folder("Linked");
 			List<string> said = Ui.NewTask(f, d => {
 				Ui.Type(d, "textURL", web.Root + "list.html");
@@ -101,7 +101,7 @@ public class JobTests {
 				Ui.Click(d, "button2_Click");
 			});
 			Assert.Equal(new[] { "淘图:搜寻到2个图片地址" }, said);
-			Assert.Equal(new[] { web.Root + "show1.html", web.Root + "show2.html" }, Pages(f));
+			Assert.Equal(new[] { web.Root + "show1.html", web.Root + "Show2.html" }, Pages(f));
 			Assert.Equal(new[] { web.Root + "one.jpg|未下载|" + dir, web.Root + "two.jpg|未下载|" + dir }, Rows(f));
 		}
 	}
@@ -110,16 +110,16 @@ public class JobTests {
 	public void SearchMode2_PutsSrcHrefAndTagValuesAfterTheCustomPrefix() {
 		using (Web web = new Web())
 		using (Form1 f = Ui.Start()) {
-			web.Put("feed.xml", "<pic file=\"p/one.jpg\"/><img src='two.jpg'><a href=\"three.jpg\">");
+			web.Put("feed.xml", "<pic file=\"p/One.jpg\"/><img src='two.jpg'><a href=\"three.jpg\">");
 			string dir = Ui.Folder("Custom");
 			Ui.NewTask(f, d => {
 				Ui.Type(d, "textURL", web.Root + "feed.xml");
 				Ui.Type(d, "textSavePath", dir);
-				Ui.Type(d, "textLinkHead", "http://h/store/");
+				Ui.Type(d, "textLinkHead", "http://h/Store/");
 				Ui.Type(d, "textTagName", "file");
 				Ui.Click(d, "button3_Click");
 			});
-			Assert.Equal(new[] { "http://h/store/p/one.jpg", "http://h/store/three.jpg", "http://h/store/two.jpg" }, Ui.Images(f).Items.Cast<ListViewItem>().Select(i => i.Text));
+			Assert.Equal(new[] { "http://h/Store/p/One.jpg", "http://h/Store/three.jpg", "http://h/Store/two.jpg" }, Ui.Images(f).Items.Cast<ListViewItem>().Select(i => i.Text));
 		}
 	}
 
@@ -158,7 +158,7 @@ public class JobTests {
 	public void NewTaskHelpers_FillTheBoxesTheyServe() {
 		using (Web web = new Web())
 		using (Form1 f = Ui.Start()) {
-			web.Put("a.html", "<img src=\"pics/one.jpg\"><a href=\"show1.html\">1</a>");
+			web.Put("a.html", "<img src=\"Pics/One.jpg\"><a href=\"Show1.html\">1</a>");
 			string dir = Ui.Folder("Chosen");
 			string head = null, link = null, path = null;
 			bool[] urlEnabled = new bool[5];
@@ -188,8 +188,8 @@ public class JobTests {
 				else
 					Ui.Choose(d, dir);
 			});
-			Assert.Equal("pics/one.jpg", head);
-			Assert.Equal("show1.html", link);
+			Assert.Equal("Pics/One.jpg", head);
+			Assert.Equal("Show1.html", link);
 			Assert.Equal(dir, path);
 			Assert.Equal(new[] { true, true, true, false, false }, urlEnabled);
 			Assert.Empty(Ui.Images(f).Items);

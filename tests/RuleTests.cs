@@ -37,6 +37,9 @@ public class RuleTests {
 		t.linkhead = "show";
 		t.findLinks();
 		Assert.Equal(new object[] { "http://h/dir/show1.html" }, t.UrlQueue.ToArray());
+		t.linkhead = "";
+		t.findLinks();
+		Assert.Equal(new object[] { "http://h/dir/x.html", "http://h/dir/show1.html" }, t.UrlQueue.ToArray());
 	}
 
 	[Fact]
@@ -74,16 +77,19 @@ public class RuleTests {
 			web.Put("img.html", "<img src=\"b.jpg\"><IMG SRC='a.jpg'><img alt=\"none\"><img src=\"\"><img src=\"a.jpg\"><p src=\"c.jpg\">")
 				.Put("a.html", "<a href=\"y.html\"><abbr title=x><a href=\"x.html\"><a name=\"n\"><a href=''>");
 			StringBuilder sb = new StringBuilder();
-			FormImgAddrs images = new FormImgAddrs(ref sb, web.Root + "img.html");
-			Ui.Call(images, "FindImages");
-			Assert.Equal(new[] { "a.jpg", "b.jpg" }, Ui.Get<ListView>(images, "lvImg").Items.Cast<ListViewItem>().Select(i => i.Text));
-			FormLinkAddrs links = new FormLinkAddrs(ref sb, web.Root + "a.html");
-			Ui.Call(links, "FindLinks");
-			Assert.Equal(new[] { "x.html", "y.html" }, Ui.Get<ListView>(links, "lvLink").Items.Cast<ListViewItem>().Select(i => i.Text));
-			Ui.Type(links, "textUrl", web.Root + "missing.html");
-			Ui.Call(links, "FindLinks");
-			Assert.Equal("下载页面失败", Ui.Get<Label>(links, "lblNote").Text);
-			Assert.Equal(2, Ui.Get<ListView>(links, "lvLink").Items.Count);
+			using (FormImgAddrs images = new FormImgAddrs(ref sb, web.Root + "img.html"))
+			using (FormLinkAddrs links = new FormLinkAddrs(ref sb, web.Root + "a.html")) {
+				images.Show();
+				links.Show();
+				Ui.Call(images, "FindImages");
+				Assert.Equal(new[] { "a.jpg", "b.jpg" }, Ui.Get<ListView>(images, "lvImg").Items.Cast<ListViewItem>().Select(i => i.Text));
+				Ui.Call(links, "FindLinks");
+				Assert.Equal(new[] { "x.html", "y.html" }, Ui.Get<ListView>(links, "lvLink").Items.Cast<ListViewItem>().Select(i => i.Text));
+				Ui.Type(links, "textUrl", web.Root + "missing.html");
+				Ui.Call(links, "FindLinks");
+				Assert.Equal("下载页面失败", Ui.Get<Label>(links, "lblNote").Text);
+				Assert.Equal(2, Ui.Get<ListView>(links, "lvLink").Items.Count);
+			}
 		}
 	}
 
@@ -103,6 +109,13 @@ public class RuleTests {
 			});
 			Assert.True(open);
 			Assert.Equal(new[] { "请重新填写:链接地址的前缀必须填写，因为有太多无用的链接。", ":请选择图片保存位置。", "淘图:搜寻到1个图片地址" }, said);
+			said = Ui.NewTask(f, d => {
+				Ui.Type(d, "textSavePath", "");
+				Ui.Click(d, "button1_Click");
+				d.Close();
+			});
+			Assert.Equal(new[] { ":请选择图片保存位置。" }, said);
+			Assert.Empty(JobTests.Pages(f));
 		}
 	}
 

@@ -20,6 +20,9 @@ using TaoTu;
 static class Ui {
 	const BindingFlags All = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
 
+	/// <summary>A control used from a thread other than its window's throws, as under a debugger.</summary>
+	static Ui() { Control.CheckForIllegalCrossThreadCalls = true; }
+
 	static FieldInfo Field(object o, string name) {
 		Type t = o.GetType();
 		while (t.GetField(name, All) == null)
