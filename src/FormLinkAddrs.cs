@@ -121,7 +121,7 @@ namespace TaoTu
             this.lvLink.Size = new System.Drawing.Size(488, 256);
             this.lvLink.TabIndex = 2;
             this.lvLink.View = System.Windows.Forms.View.Details;
-            this.lvLink.MouseUp += new System.Windows.Forms.MouseEventHandler(this.lvImg_MouseUp);
+            this.lvLink.MouseUp += new System.Windows.Forms.MouseEventHandler(this.lvLink_MouseUp);
             // 
             // columnHeader1
             // 
@@ -336,10 +336,10 @@ namespace TaoTu
         }
 
         /// <summary>
-        /// This handler is shared by name with the image dialog. After a mouse release it copies
-        /// the selected row into the edit box, and with several rows selected the last one wins.
+        /// After a mouse release it copies the selected row into the edit box, and with several
+        /// rows selected the last one wins.
         /// </summary>
-        private void lvImg_MouseUp(object sender, System.Windows.Forms.MouseEventArgs e)
+        private void lvLink_MouseUp(object sender, System.Windows.Forms.MouseEventArgs e)
         {
             foreach (ListViewItem item in lvLink.SelectedItems)
             {

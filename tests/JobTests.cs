@@ -168,7 +168,7 @@ public class JobTests {
 					Thread t = Ui.Get<Thread>(d, d is FormImgAddrs ? "GetImgThread" : "GetLinkThread");
 					Ui.Wait(() => !t.IsAlive);
 					Ui.Get<ListView>(d, d is FormImgAddrs ? "lvImg" : "lvLink").Items[0].Selected = true;
-					Ui.Call(d, "lvImg_MouseUp", null, null);
+					Ui.Call(d, d is FormImgAddrs ? "lvImg_MouseUp" : "lvLink_MouseUp", null, null);
 					Ui.Click(d, "btnSubmit_Click");
 				}
 				else if (d is FormNew) {
